@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace dratetia
+{
+    public class ScreenSimulation : ScreenBase
+    {
+	}
+}

@@ -47,7 +47,10 @@ namespace dratetia {
         WrongErrorLow = 5,
         WrongErrorMedium = 6,
         WrongErrorHigh = 7,
-        Correct = 8
+        Correct = 8,
+        FalseErrorLow = 9,
+        FalseErrorMedium = 10,
+        FalseErrorHigh = 11
     }
 
     public enum TextLangauge {

@@ -22,6 +22,8 @@ namespace Host
                 if (game.HasQuit) break;
                 Console.WriteLine(game.Screen());
             }
+            // Unity writes the preferences to disk when the application quits.
+            PlayerPrefs.Save();
             Console.WriteLine("Goodbye.");
         }
     }

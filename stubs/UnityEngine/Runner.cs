@@ -329,7 +329,7 @@ namespace UnityEngine
             {
                 foreach (var field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false))) continue;
+                    if ((field.Attributes & FieldAttributes.NotSerialized) != 0 || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false))) continue;
                     if (typeof(Delegate).IsAssignableFrom(field.FieldType)) continue;
                     field.SetValue(target, CopyValue(field.GetValue(source), map));
                 }
@@ -353,7 +353,7 @@ namespace UnityEngine
                 foreach (var item in (IList)value) list.Add(CopyValue(item, map));
                 return list;
             }
-            if (type.IsSerializable || type.IsDefined(typeof(SerializableAttribute), false))
+            if ((type.Attributes & TypeAttributes.Serializable) != 0)
             {
                 var copy = Activator.CreateInstance(type, true);
                 CopyFields(value, copy, type, map);

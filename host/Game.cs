@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using dratetia;
@@ -174,7 +175,8 @@ namespace Host
                     RaycastHit hit;
                     Input.mousePosition = point;
                     if (!Physics.Raycast(Scene.Camera.ScreenPointToRay(point), out hit) || hit.collider != box || InspectionInput.IsAnyInputOnUI()) continue;
-                    lines.Add(string.Format(kInvariant, "  {0} of {1} \"{2}\": tap {3:0} {4:0}", collider.name, collider.ConnectedTo.name, collider.ConnectedTo.InspectionData.Name, point.x, point.y));
+                    int item = root.GetComponentsInChildren<Inspectable>().ToList().IndexOf(collider.ConnectedTo) + 1;
+                    lines.Add(string.Format(kInvariant, "  {0} of {1} #{2} \"{3}\": tap {4:0} {5:0}", collider.name, collider.ConnectedTo.name, item, collider.ConnectedTo.InspectionData.Name, point.x, point.y));
                 }
             }
             Input.mousePosition = saved;

@@ -1,6 +1,6 @@
 /*
  * Slides its RectTransform between an out and an in position along the curve of its MoveType. A
- * move toward the side it already moves to goes on undisturbed.
+ * move toward the side it already moves to goes on undisturbed. Hidden, it is back out.
  */
 using UnityEngine;
 
@@ -39,6 +39,13 @@ namespace dratetia
             IsIn = moveIn;
             mFrom = GetComponent<RectTransform>().anchoredPosition;
             mTimer = 0f;
+        }
+
+        private void OnDisable()
+        {
+            IsIn = false;
+            mTimer = 1f;
+            GetComponent<RectTransform>().anchoredPosition = mOutPosition;
         }
 
         private void Update()

@@ -142,10 +142,23 @@ namespace UnityEngine
             if (isActive && !wasActive) AwakenTree(gameObject);
             if (!isActive && wasActive)
             {
+                Disable(gameObject);
                 foreach (var c in sCoroutines.ToArray())
                 {
                     if (!c.mOwner.gameObject.activeInHierarchy) Finish(c);
                 }
+            }
+        }
+
+        static void Disable(GameObject gameObject)
+        {
+            foreach (var b in gameObject.GetComponents<MonoBehaviour>())
+            {
+                if (b.mAwoken && b.enabled) Send(b, "OnDisable");
+            }
+            foreach (var child in gameObject.transform.mChildren.ToArray())
+            {
+                if (child.gameObject.mActiveSelf) Disable(child.gameObject);
             }
         }
 

@@ -75,7 +75,7 @@ namespace Tests
                         { ""Name"": ""L0"", ""ModelName"": ""Chain"", ""LashingType"": ""Loop"", ""Count"": 3, ""Capacity"": 4000,
                           ""Tension"": 1000, ""Angle"": 45, ""AngleBeta"": 30, ""Error"": [ { ""Error"": 1, ""Severity"": 3 } ] },
                         { ""Name"": ""L1"", ""ModelName"": ""Chain"", ""LashingType"": ""Bogus"", ""Capacity"": 4000,
-                          ""Tension"": 1000, ""Error"": [ { ""Error"": 9, ""Severity"": 1 } ] } ] },
+                          ""Tension"": 1000, ""Error"": [ { ""Error"": 7, ""Severity"": 1 } ] } ] },
                     { ""Name"": ""C1"", ""ModelName"": ""Box"", ""Weight"": 50, ""Position"": ""0, 0, 0"", ""Size"": ""2, 4, 6"",
                       ""DisplaySize"": ""1, 2, 2"", ""Error"": [ { ""Error"": 1, ""Severity"": 1 } ] },
                     { ""Name"": ""C2"", ""ModelName"": ""Box"", ""Weight"": 50, ""Position"": ""0, 0, 0"", ""Size"": ""2, 4, 6"",
@@ -142,14 +142,14 @@ namespace Tests
             var dataType = typeof(TableDataManager).GetNestedType("TableData", BindingFlags.NonPublic);
             var data = Array.CreateInstance(dataType, 2);
             data.SetValue(Table(dataType, TextLangauge.German, "Gtab;x\n"), 0);
-            data.SetValue(Table(dataType, TextLangauge.English, " Cap ; LC ;STF\n\n  Straps \r\nS35; 1000 ;150\n", "Fric;mu\nWood;0.45"), 1);
+            data.SetValue(Table(dataType, TextLangauge.English, " Cap ; LC\n\n   \r\n  Straps \r\nS35; 1000 ;150\n", "Fric;mu\nWood;0.45"), 1);
             Host.Scene.Set(manager, "mData", data);
 
             manager.Load(TextLangauge.English);
 
             Assert.Equal(new[] { "Cap", "Fric" }, TableDataManager.GetActiveTables());
             var table = TableDataManager.GetTable("Cap");
-            Assert.Equal(new[,] { { "Cap", "Straps", "S35" }, { "LC", null, "1000" }, { "STF", null, "150" } }, table);
+            Assert.Equal(new[,] { { "Cap", "Straps", "S35" }, { "LC", null, "1000" }, { null, null, "150" } }, table);
             Assert.Equal(new[,] { { "Fric", "Wood" }, { "mu", "0.45" } }, TableDataManager.GetTable("Fric"));
 
             int errors = Debug.Errors.Count;

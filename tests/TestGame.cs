@@ -23,7 +23,6 @@ namespace Tests
             var manager = typeof(SoundSystem.Internal.SoundManager);
             foreach (var field in new[] { "soundBanks", "soundBank", "soundLib", "instance" }) manager.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             manager.GetField("soundSources", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Dictionary<int, SoundSystem.Internal.SoundSource[]>());
-            Debug.Errors.Clear();
             PlayerPrefs.FilePath = PrefsPath;
             Game = new Game();
         }

@@ -48,6 +48,7 @@ namespace UnityEngine
             Time.deltaTime = 0f;
             Time.frameCount = 0;
             Input.Reset();
+            Debug.Errors.Clear();
             Resources.Clear();
             Application.QuitRequested = false;
         }

@@ -117,11 +117,10 @@ namespace Host
                 float apart = 300f + distance * i / steps;
                 float delta = (apart - previous) / 2f;
                 previous = apart;
-                var phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
                 Input.touches = new[]
                 {
-                    new Touch { fingerId = 0, position = center - new Vector2(apart / 2f, 0f), deltaPosition = new Vector2(-delta, 0f), phase = phase },
-                    new Touch { fingerId = 1, position = center + new Vector2(apart / 2f, 0f), deltaPosition = new Vector2(delta, 0f), phase = phase },
+                    new Touch { position = center - new Vector2(apart / 2f, 0f), deltaPosition = new Vector2(-delta, 0f) },
+                    new Touch { position = center + new Vector2(apart / 2f, 0f), deltaPosition = new Vector2(delta, 0f) },
                 };
                 Runner.Step(kFrame);
             }

@@ -159,11 +159,11 @@ namespace Tests
             Assert.True(anchor.localPosition.x > x + 0.1f, "locked mode pans");
             game.Run("click Camera mode");
             Assert.Equal(CameraController.InspectControlMode.Free, CameraController.InspectMode);
-            float turn = anchor.eulerAngles.y;
+            float turn = anchor.rotation.eulerAngles.y;
             game.Run("drag 1200 300 -300 0");
-            Assert.NotEqual(turn, anchor.eulerAngles.y, 1);
+            Assert.NotEqual(turn, anchor.rotation.eulerAngles.y, 1);
             game.Run("click Camera mode", "click Other side", "wait 2");
-            Assert.Equal(180f, anchor.eulerAngles.y, 1);
+            Assert.Equal(180f, anchor.rotation.eulerAngles.y, 1);
             float z = camera.localPosition.z;
             game.Run("click Zoom in", "wait 1");
             Assert.True(camera.localPosition.z > z + 1f, "zoom in moves closer");

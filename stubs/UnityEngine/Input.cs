@@ -13,14 +13,10 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public static class Input
@@ -41,10 +37,7 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return sHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return sHeld.Contains(key) && !sHeldBefore.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !sHeld.Contains(key) && sHeldBefore.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         internal static void EndFrame()
         {

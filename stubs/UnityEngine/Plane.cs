@@ -14,11 +14,6 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            m_Normal = inNormal.normalized;
-            m_Distance = d;
-        }
 
         public Vector3 normal
         {
@@ -32,11 +27,6 @@ namespace UnityEngine
             set { m_Distance = value; }
         }
 
-        // Signed distance: positive on the side the normal points to.
-        public float GetDistanceToPoint(Vector3 point)
-        {
-            return Vector3.Dot(m_Normal, point) + m_Distance;
-        }
 
         // As Unity's: false with enter = 0 when parallel; false with a negative enter when the hit is behind the origin.
         public bool Raycast(Ray ray, out float enter)

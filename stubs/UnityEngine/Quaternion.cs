@@ -200,18 +200,6 @@ namespace UnityEngine
                 (float)(a.w * wa + bw * wb)).normalized;
         }
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float sign = Dot(a, b) < 0f ? -1f : 1f;
-            float wa = 1f - t;
-            float wb = t * sign;
-            return new Quaternion(
-                a.x * wa + b.x * wb,
-                a.y * wa + b.y * wb,
-                a.z * wa + b.z * wb,
-                a.w * wa + b.w * wb).normalized;
-        }
 
         public static Quaternion Inverse(Quaternion rotation)
         {

@@ -44,12 +44,6 @@ namespace UnityEngine
             set { m_Width = value.x; m_Height = value.y; }
         }
 
-        // Setting the center moves the rect, keeping its size.
-        public Vector2 center
-        {
-            get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
-            set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-        }
 
         public Vector2 min
         {
@@ -88,16 +82,7 @@ namespace UnityEngine
             set { m_Height = value - m_YMin; }
         }
 
-        // Min edges inclusive, max edges exclusive.
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
 
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
 
         public static bool operator ==(Rect lhs, Rect rhs)
         {

@@ -9,8 +9,6 @@ namespace UnityEngine
         [SerializeField] float mFieldOfView = 60f;
         [SerializeField] float mNearClipPlane = 0.3f;
 
-        public float fieldOfView { get { return mFieldOfView; } set { mFieldOfView = value; } }
-        public float nearClipPlane { get { return mNearClipPlane; } set { mNearClipPlane = value; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         float HalfHeight { get { return Mathf.Tan(mFieldOfView * 0.5f * Mathf.Deg2Rad); } }
@@ -59,12 +57,9 @@ namespace UnityEngine
         }
 
         public Vector2 mainTextureScale { get; set; } = Vector2.one;
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Color GetColor(string propertyName) { return mColors.TryGetValue(propertyName, out var c) ? c : Color.black; }
         public void SetColor(string propertyName, Color value) { mColors[propertyName] = value; }
         public void EnableKeyword(string keyword) { mKeywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { mKeywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return mKeywords.Contains(keyword); }
     }
 
     public class Renderer : Component
@@ -94,15 +89,12 @@ namespace UnityEngine
 
     public sealed class Texture2D : Object
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public int width { get; private set; }
-        public int height { get; private set; }
+        public Texture2D(int width, int height) { }
     }
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
     }
 
     public sealed class TextAsset : Object
@@ -113,9 +105,7 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
     }
 
     public class Collider : Component
@@ -135,9 +125,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; set; }
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics
@@ -153,7 +140,7 @@ namespace UnityEngine
                     if (box.enabled && HitBox(box, ray, out float distance) && distance < nearest)
                     {
                         nearest = distance;
-                        hitInfo = new RaycastHit { collider = box, distance = distance, point = ray.GetPoint(distance) };
+                        hitInfo = new RaycastHit { collider = box };
                     }
                 }
             }

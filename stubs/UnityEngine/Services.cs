@@ -25,13 +25,9 @@ namespace UnityEngine
                 {
                     var parts = line.Split(new[] { '\t' }, 3);
                     if (parts.Length != 3) continue;
-                    string text = parts[2].Replace("\\n", "\n").Replace("\\\\", "\\");
-                    switch (parts[0])
-                    {
-                        case "int": sValues[parts[1]] = int.Parse(text); break;
-                        case "float": sValues[parts[1]] = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); break;
-                        default: sValues[parts[1]] = text; break;
-                    }
+                    string text = Uri.UnescapeDataString(parts[2]);
+                    if (parts[0] == "int") sValues[parts[1]] = int.Parse(text);
+                    else sValues[parts[1]] = text;
                 }
             }
         }
@@ -42,21 +38,17 @@ namespace UnityEngine
             var lines = new List<string>();
             foreach (var pair in sValues)
             {
-                string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
+                string type = pair.Value is int ? "int" : "string";
                 string text = Convert.ToString(pair.Value, System.Globalization.CultureInfo.InvariantCulture);
-                lines.Add(type + "\t" + pair.Key + "\t" + text.Replace("\\", "\\\\").Replace("\n", "\\n"));
+                lines.Add(type + "\t" + pair.Key + "\t" + Uri.EscapeDataString(text));
             }
             File.WriteAllLines(sFilePath, lines);
         }
 
         public static bool HasKey(string key) { return sValues.ContainsKey(key); }
-        public static void DeleteKey(string key) { sValues.Remove(key); }
-        public static void DeleteAll() { sValues.Clear(); }
         public static void SetInt(string key, int value) { sValues[key] = value; }
-        public static void SetFloat(string key, float value) { sValues[key] = value; }
         public static void SetString(string key, string value) { sValues[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return sValues.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return sValues.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return sValues.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
     }
 
@@ -77,8 +69,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
         /// <summary>Every asset under the folder, or the component of the type on a registered object.</summary>
         public static Object[] LoadAll(string path, Type systemTypeInstance)

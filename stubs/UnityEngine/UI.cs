@@ -7,9 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     /// <summary>A listener set in the scene: a target and the name of its method to call.</summary>
     [Serializable]
     public class PersistentCall
@@ -43,29 +40,13 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        UnityAction mRuntime;
-        public void AddListener(UnityAction call) { mRuntime += call; }
-        public void RemoveListener(UnityAction call) { mRuntime -= call; }
-
-        public void Invoke()
-        {
-            InvokePersistent(null);
-            mRuntime?.Invoke();
-        }
+        public void Invoke() { InvokePersistent(null); }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        UnityAction<T0> mRuntime;
-        public void AddListener(UnityAction<T0> call) { mRuntime += call; }
-        public void RemoveListener(UnityAction<T0> call) { mRuntime -= call; }
-
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(new object[] { arg0 });
-            mRuntime?.Invoke(arg0);
-        }
+        public void Invoke(T0 arg0) { InvokePersistent(new object[] { arg0 }); }
     }
 }
 

@@ -194,7 +194,9 @@ namespace Host
             if (OnScreen(rect))
             {
                 var label = t.GetComponent<Text>();
-                if (label != null && label.enabled && label.text.Length > 0) text.AppendLine("  " + t.name + ": " + kRichText.Replace(label.text, string.Empty).Replace("\n", " / "));
+                // An error alternative's row shows its state beside its text, as a toggle's is shown.
+                var alternative = t.parent == null ? null : t.parent.GetComponent<UIErrorAlternative>();
+                if (label != null && label.enabled && label.text.Length > 0) text.AppendLine("  " + t.name + ": " + kRichText.Replace(label.text, string.Empty).Replace("\n", " / ") + (alternative == null ? string.Empty : alternative.IsOn ? ": on" : ": off"));
                 var image = t.GetComponent<Image>();
                 if (image != null && image.enabled && image.sprite != null) text.AppendLine("  " + t.name + ": [" + image.sprite.name + "]");
                 var toggle = t.GetComponent<Toggle>();

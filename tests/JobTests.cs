@@ -131,20 +131,22 @@ namespace Tests
             game.Tap("Wooden crate");
             var screen = game.Run("click Faulty", "click Anti-slip mats are missing");
             Assert.Contains("ToggleFaulty: on", screen);
-            var crate = InspectionModeController.CurrentScenario.Cargo[0];
-            Assert.True(crate.InputFaulty);
-            Assert.True(crate.InputErrors[0]);
+            Assert.Contains("Text: Anti-slip mats are missing: on", screen);
+            Assert.Contains("Text: The cargo is not blocked and can slide forwards: off", screen);
             game.Tap("Top-over lashing", 2);
-            Assert.Contains("ToggleFaulty: off", game.Game.Screen());
+            screen = game.Game.Screen();
+            Assert.Contains("ToggleFaulty: off", screen);
+            Assert.DoesNotContain(": on", screen);
             game.Tap("Wooden crate");
-            Assert.Contains("ToggleFaulty: on", game.Game.Screen());
-            Assert.Equal(Color.red, TestGame.FindAll<UIErrorAlternative>()[0].GetComponent<Image>().color);
+            screen = game.Game.Screen();
+            Assert.Contains("ToggleFaulty: on", screen);
+            Assert.Contains("Text: Anti-slip mats are missing: on", screen);
             screen = game.Run("click Correct");
             Assert.Contains("ToggleCorrect: on", screen);
             Assert.Contains("ToggleFaulty: off", screen);
-            Assert.False(crate.InputFaulty);
-            Assert.True(crate.InputCorrect);
-            Assert.DoesNotContain(true, crate.InputErrors);
+            Assert.DoesNotContain("Text: Anti-slip mats are missing", screen);
+            screen = game.Run("click Faulty");
+            Assert.Contains("Text: Anti-slip mats are missing: off", screen);
         }
 
         [Fact]

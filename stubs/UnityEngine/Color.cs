@@ -45,15 +45,6 @@ namespace UnityEngine
                 a.a + (b.a - a.a) * t);
         }
 
-
-        // Approximate, as Unity's (compares as a 4D vector).
-        public static bool operator ==(Color lhs, Color rhs)
-        {
-            float dr = lhs.r - rhs.r, dg = lhs.g - rhs.g, db = lhs.b - rhs.b, da = lhs.a - rhs.a;
-            return dr * dr + dg * dg + db * db + da * da < 1e-5f * 1e-5f;
-        }
-        public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
-
         public bool Equals(Color other)
         {
             return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);

@@ -14,20 +14,6 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
-
-        public Vector3 normal
-        {
-            get { return m_Normal; }
-            set { m_Normal = value; }
-        }
-
-        public float distance
-        {
-            get { return m_Distance; }
-            set { m_Distance = value; }
-        }
-
-
         // As Unity's: false with enter = 0 when parallel; false with a negative enter when the hit is behind the origin.
         public bool Raycast(Ray ray, out float enter)
         {

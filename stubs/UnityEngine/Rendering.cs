@@ -44,7 +44,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> mColors = new Dictionary<string, Color>();
-        readonly HashSet<string> mKeywords = new HashSet<string>();
 
         public Material(Shader shader) { }
 
@@ -52,14 +51,13 @@ namespace UnityEngine
         {
             name = source.name;
             mColors = new Dictionary<string, Color>(source.mColors);
-            mKeywords = new HashSet<string>(source.mKeywords);
             mainTextureScale = source.mainTextureScale;
         }
 
         public Vector2 mainTextureScale { get; set; } = Vector2.one;
         public Color GetColor(string propertyName) { return mColors.TryGetValue(propertyName, out var c) ? c : Color.black; }
         public void SetColor(string propertyName, Color value) { mColors[propertyName] = value; }
-        public void EnableKeyword(string keyword) { mKeywords.Add(keyword); }
+        public void EnableKeyword(string keyword) { }
     }
 
     public class Renderer : Component

@@ -293,16 +293,8 @@ namespace UnityEngine
                 if (pair.Key is Component) CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
             }
             clone.name = source.name + "(Clone)";
-            if (parent != null)
-            {
-                clone.transform.mParent = parent;
-                parent.mChildren.Add(clone.transform);
-            }
-            else
-            {
-                clone.transform.localPosition = source.transform.position;
-                clone.transform.localRotation = source.transform.rotation;
-            }
+            clone.transform.mParent = parent;
+            parent.mChildren.Add(clone.transform);
             AwakenTree(clone);
             return map[original];
         }

@@ -76,7 +76,6 @@ namespace UnityEngine.UI
     public struct TextGenerationSettings
     {
         public int fontSize;
-        public Vector2 generationExtents;
         public float scaleFactor;
     }
 
@@ -101,7 +100,7 @@ namespace UnityEngine.UI
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {
-            return new TextGenerationSettings { fontSize = mFontSize, generationExtents = extents, scaleFactor = 1f };
+            return new TextGenerationSettings { fontSize = mFontSize, scaleFactor = 1f };
         }
     }
 
@@ -122,7 +121,7 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent mOnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return mOnClick; } set { mOnClick = value; } }
+        public ButtonClickedEvent onClick { get { return mOnClick; } }
     }
 
     public class Toggle : Selectable
@@ -133,7 +132,7 @@ namespace UnityEngine.UI
         [SerializeField] ToggleGroup mGroup;
         [SerializeField] ToggleEvent mOnValueChanged = new ToggleEvent();
 
-        public ToggleEvent onValueChanged { get { return mOnValueChanged; } set { mOnValueChanged = value; } }
+        public ToggleEvent onValueChanged { get { return mOnValueChanged; } }
         public ToggleGroup group { get { return mGroup; } set { mGroup = value; } }
 
         /// <summary>Turning a toggle of a group on turns the group's others off; a change calls the listeners.</summary>

@@ -378,7 +378,11 @@ namespace Tests
         public void Job20_DragThresholdFollowsTheScreenDpi()
         {
             new TestGame();
-            Assert.Equal(6, TestGame.Find<EventSystem>().pixelDragThreshold);
+            // The scene built again on a 326 dpi screen: 6 × 3.26 rounds up to 20 pixels.
+            UnityEngine.Screen.dpi = 326f;
+            new Scene();
+            Runner.Step(0.1f);
+            Assert.Equal(20, TestGame.Find<EventSystem>().pixelDragThreshold);
         }
 
         [Fact]

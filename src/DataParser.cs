@@ -40,7 +40,7 @@ namespace dratetia
             }
             for (int i = 0; i < values.Length && i < 3; i++)
             {
-                vector[i] = float.Parse(values[i].Trim());
+                vector[i] = float.Parse(values[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
             }
 
             return vector;

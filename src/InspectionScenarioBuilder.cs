@@ -74,8 +74,7 @@ namespace dratetia
         /// <summary>
         /// Slot positions are fractions from 0 to 1 handed to BuildGraphics. The defaults centre a
         /// single top lashing at 0.5. With two top lashings they land at 0.2 and 0.8. With more,
-        /// the step is 1 / (all lashings - 1) from 0, so three top lashings and nothing else give
-        /// 0, 0.5 and 1.
+        /// the step is 1 / (top lashings - 1) from 0, so three top lashings give 0, 0.5 and 1.
         /// </summary>
         private void PlaceLashings(Cargo cargo, ScenarioCargo cargoData)
         {
@@ -99,7 +98,7 @@ namespace dratetia
             }
             else if (topLashings > 2)
             {
-                posAddition = 1f / (cargoData.Lashings.Length - 1);
+                posAddition = 1f / (topLashings - 1);
                 position = 0f;
             }
 

@@ -74,23 +74,23 @@ namespace dratetia
         protected abstract void BuildGraphics(ScenarioCargo cargo, float position);
 
         /// <summary>
-        /// Uses the cargo top height as hypotenuse and the gap from the cargo's right side to the
-        /// floor edge as the adjacent side. A cargo at x 0, width 1 and top 1 gives aside 0.95 and
-        /// acos 18.2°. An aside larger than the hypotenuse makes Acos return NaN.
+        /// Uses the cargo top height as the opposite side and the gap from the cargo's right side
+        /// to the floor edge as the adjacent side. A cargo at x 0, width 1 and top 1 gives aside
+        /// 0.95 and an angle of 46.5° above the floor.
         /// </summary>
         protected float CalculateAngleToEdge(ScenarioCargo cargo)
         {
-            float hypothenus = cargo.Position.y + cargo.Size.y;
+            float height = cargo.Position.y + cargo.Size.y;
             float aside = kFloorHalfWidth - (cargo.Position.x + cargo.Size.x * 0.5f);
 
-            float angle = Mathf.Acos(aside / hypothenus);
+            float angle = Mathf.Atan2(height, aside);
             angle *= Mathf.Rad2Deg;
 
             return angle;
         }
 
         /// <summary>
-        /// Length is height / sin(angle); at 18.2° and height 1 this gives about 3.2, and an angle
+        /// Length is height / sin(angle); at 46.5° and height 1 this gives about 1.38, and an angle
         /// of 0 divides by zero.
         /// </summary>
         protected float CalculateLengthFromAngle(ScenarioCargo cargo, float angle)

@@ -86,7 +86,7 @@ namespace dratetia
             }
 
             // The strap can't be shallower than the edge angle, and negative means unset; data of
-            // 10° against a minimum of 18.2° uses 18.2°.
+            // 10° against a minimum of 46.5° uses 46.5°.
             float minAngle = CalculateAngleToEdge(cargo);
             float angle = LashingData.Angle;
 

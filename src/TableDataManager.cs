@@ -67,7 +67,7 @@ namespace dratetia
 			var lineMax = 0;
 			for (var i = 0; i < strings.Length; ++i)
 			{
-				lines[i] = strings[i].Split(kLineSplit, System.StringSplitOptions.RemoveEmptyEntries);
+				lines[i] = strings[i].Split(kLineSplit);
 				if (lines[i].Length > lineMax) lineMax = lines[i].Length;
 				for (var j = 0; j < lines[i].Length; ++j)
 				{

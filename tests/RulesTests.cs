@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using dratetia;
@@ -63,7 +64,16 @@ namespace Tests
         [Fact]
         public void ScenarioParsesCopiesDefaultsAndErrorAlternatives()
         {
-            var scenario = new Scenario(@"{ ""FloorModel"": ""Metal"",
+            // Read on a device whose decimal separator is a comma.
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            Scenario scenario;
+            try
+            {
+                scenario = new Scenario(@"{ ""FloorModel"": ""Metal"",
                 ""ErrorAlternatives"": {
                     ""CargoErrors"": [""Error_Cargo_FrictionMats"", ""Error_Cargo_NoBlocking""],
                     ""LashingErrors"": [""Error_Tool_EdgeProtection"", ""Error_Tool_StrapWorn"", ""Error_Tool_StrapCut"",
@@ -80,6 +90,11 @@ namespace Tests
                       ""DisplaySize"": ""1, 2, 2"", ""Error"": [ { ""Error"": 1, ""Severity"": 1 } ] },
                     { ""Name"": ""C2"", ""ModelName"": ""Box"", ""Weight"": 50, ""Position"": ""0, 0, 0"", ""Size"": ""2, 4, 6"",
                       ""CenterOfGravity"": ""0.5, 0.25, 1"" } ] }");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
 
             var alternatives = scenario.LashingErrorAlternatives;
             Assert.Equal(new[] { LashingImageType.None, LashingImageType.StrapWorn, LashingImageType.StrapCut,
@@ -139,14 +154,14 @@ namespace Tests
             var dataType = typeof(TableDataManager).GetNestedType("TableData", BindingFlags.NonPublic);
             var data = Array.CreateInstance(dataType, 2);
             data.SetValue(Table(dataType, TextLangauge.German, "Gtab;x\n"), 0);
-            data.SetValue(Table(dataType, TextLangauge.English, " Cap ; LC\n\n   \r\n  Straps \r\nS35; 1000 ;150\n", "Fric;mu\nWood;0.45"), 1);
+            data.SetValue(Table(dataType, TextLangauge.English, " Cap ; LC\n\n   \r\n  Straps \r\nS35; 1000 ;150\nS50;;300\n", "Fric;mu\nWood;0.45"), 1);
             Host.Scene.Set(manager, "mData", data);
 
             manager.Load(TextLangauge.English);
 
             Assert.Equal(new[] { "Cap", "Fric" }, TableDataManager.GetActiveTables());
             var table = TableDataManager.GetTable("Cap");
-            Assert.Equal(new[,] { { "Cap", "Straps", "S35" }, { "LC", null, "1000" }, { null, null, "150" } }, table);
+            Assert.Equal(new[,] { { "Cap", "Straps", "S35", "S50" }, { "LC", null, "1000", "" }, { null, null, "150", "300" } }, table);
             Assert.Equal(new[,] { { "Fric", "Wood" }, { "mu", "0.45" } }, TableDataManager.GetTable("Fric"));
 
             int errors = Debug.Errors.Count;

@@ -31,7 +31,7 @@ namespace Tests
         public void TopOverStretchesAcrossTheTopAndAnglesNoFlatterThanTheFloorEdge()
         {
             var lashing = Build<LashingTopOver>("{\"Name\": \"L\", \"ModelName\": \"TensionStrap\", \"LashingType\": \"TopOver\", \"Capacity\": 1, \"Tension\": 1, \"Angle\": 10, \"Error\": [{\"Error\": 0, \"Severity\": 1}]}");
-            float edgeAngle = Mathf.Acos(0.45f) * Mathf.Rad2Deg;
+            float edgeAngle = Mathf.Atan2(1f, 0.45f) * Mathf.Rad2Deg;
             Assert.Equal(new Vector3(0f, 1f, 0f), lashing.transform.localPosition);
             Assert.Equal(2f, Part(lashing, "CenterStrap").localScale.x, 4);
             Assert.Equal(1f, Part(lashing, "EdgeRight").localPosition.x, 4);
@@ -50,10 +50,22 @@ namespace Tests
         public void LoopReachesDownTheSidesAndToTheFloorEdge()
         {
             var lashing = Build<LashingLoop>("{\"Name\": \"L\", \"ModelName\": \"Chain\", \"LashingType\": \"Loop\", \"Capacity\": 1, \"Tension\": 1}");
-            float edgeAngle = Mathf.Acos(0.45f);
+            float edgeAngle = Mathf.Atan2(1f, 0.45f);
             Assert.Equal(1f, Part(lashing, "EdgeLeft/Down").localScale.z, 4);
             Assert.Equal(-Mathf.Sin(edgeAngle), (Part(lashing, "EdgeLeft/AnchorLeft").localRotation * Vector3.forward).y, 3);
-            Assert.Equal(1f / Mathf.Sin(edgeAngle) + 0.025f, Part(lashing, "EdgeLeft/AnchorLeft/Strap").localScale.z, 3);
+            var strap = Part(lashing, "EdgeLeft/AnchorLeft/Strap");
+            Assert.Equal(1f / Mathf.Sin(edgeAngle) + 0.025f, strap.localScale.z, 3);
+            var end = strap.position + strap.forward * (strap.localScale.z - 0.025f);
+            Assert.Equal(1.45f, new Vector3(end.x, 0f, end.z).magnitude, 3);
+            Assert.Equal(0f, end.y, 3);
+        }
+
+        [Fact]
+        public void TopLashingsSpreadFromEndToEndBesideSprings()
+        {
+            string topOver = "{\"Name\": \"L\", \"ModelName\": \"TensionStrap\", \"LashingType\": \"TopOver\", \"Capacity\": 1, \"Tension\": 1}";
+            Build<LashingSpring>(topOver + ", " + topOver + ", " + topOver + ", {\"Name\": \"S\", \"ModelName\": \"Chain\", \"LashingType\": \"BackwardSpring\", \"Capacity\": 1, \"Tension\": 1, \"Angle\": 30}");
+            Assert.Equal(new[] { -0.8f, 0f, 0.8f }, TestGame.FindAll<LashingTopOver>().Select(l => l.transform.localPosition.z).OrderBy(z => z).Select(z => (float)System.Math.Round(z, 3)));
         }
 
         [Fact]

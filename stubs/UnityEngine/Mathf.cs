@@ -37,7 +37,9 @@ namespace UnityEngine
 
         public static float Sin(float f) { return MathF.Sin(f); }
         public static float Tan(float f) { return MathF.Tan(f); }
-        public static float Acos(float f) { return MathF.Acos(f); }
+        public static float Atan2(float y, float x) { return MathF.Atan2(y, x); }
+        public static float Pow(float f, float p) { return MathF.Pow(f, p); }
+        public static float Log(float f, float p) { return MathF.Log(f, p); }
 
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }

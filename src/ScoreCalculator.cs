@@ -20,8 +20,8 @@ namespace dratetia
         private static ScoreResult mResult;
 
         /// <summary>
-        /// Stars lost per occurrence of each outcome; a missed report costs nothing, and the
-        /// severity pairs cost 1, 2 and 3.
+        /// Stars lost per occurrence of each outcome; a missed report costs nothing, the severity
+        /// pairs cost 1, 2 and 3, and a FalseError costs what the WrongError of its severity does.
         /// </summary>
         private const int kFalseReport = 1;
         private const int kMissedReport = 0;
@@ -252,10 +252,13 @@ namespace dratetia
                 case ScoreBasisType.MissedErrorHigh:
                     return kMissedErrorHigh;
                 case ScoreBasisType.WrongErrorLow:
+                case ScoreBasisType.FalseErrorLow:
                     return kWrongErrorLow;
                 case ScoreBasisType.WrongErrorMedium:
+                case ScoreBasisType.FalseErrorMedium:
                     return kWrongErrorMedium;
                 case ScoreBasisType.WrongErrorHigh:
+                case ScoreBasisType.FalseErrorHigh:
                     return kWrongErrorHigh;
             }
 

@@ -25,8 +25,8 @@ namespace Tests
         [InlineData("0:1,1:2", false, true, "1", true, "WrongErrorLow=1 Correct=2", "Aa_Lashing Alt1", 2)]
         [InlineData("0:2,1:3", false, true, "1", true, "WrongErrorMedium=1 Correct=2", "Aa_Lashing Alt1", 1)]
         [InlineData("0:3,1:1", false, true, "1", true, "WrongErrorHigh=1 Correct=2", "Aa_Lashing Alt1", 0)]
-        [InlineData("0:2,2:1", false, true, "1 2", true, "FalseErrorMedium=1 Correct=2", "Aa_Lashing Alt2", -1)]
-        [InlineData("0:1,1:2,2:3", false, true, "0 1 2 3", true, "FalseErrorLow=1 FalseErrorMedium=1 FalseErrorHigh=1 Correct=1", "Aa_Lashing", -1)]
+        [InlineData("0:2,2:1", false, true, "1 2", true, "FalseErrorMedium=1 Correct=2", "Aa_Lashing Alt2", 1)]
+        [InlineData("0:1,1:2,2:3", false, true, "0 1 2 3", true, "FalseErrorLow=1 FalseErrorMedium=1 FalseErrorHigh=1 Correct=1", "Aa_Lashing", 0)]
         public void CalculateScoresEachPartAndCountsStars(string errors, bool correct, bool faulty, string ticks,
             bool anchorFound, string basis, string found, int stars)
         {
@@ -55,10 +55,7 @@ namespace Tests
                 .ToDictionary(p => Enum.Parse<ScoreBasisType>(p[0]), p => int.Parse(p[1]));
             Assert.Equal(expected.OrderBy(p => p.Key), result.ScoreBasis.OrderBy(p => p.Key));
             Assert.Equal(found.Split(' ', StringSplitOptions.RemoveEmptyEntries), result.FoundErrors);
-            if (stars >= 0)
-            {
-                Assert.Equal(stars, result.StarCount);
-            }
+            Assert.Equal(stars, result.StarCount);
         }
 
         [Fact]

@@ -298,6 +298,10 @@ namespace Tests
             Assert.True(tracked.IsPlaying);
             game.Game.Frames(1.2f);
             Assert.True(done);
+            bool fastDone = false;
+            SoundManager.PlaySoundTracked(SoundCategory.UI, "Check", pitch: 2f, onDone: () => fastDone = true);
+            game.Game.Frames(0.6f);
+            Assert.True(fastDone);
 
             var looped = SoundManager.PlaySoundLooped(SoundCategory.UI, "Star", true, 1f, 0.8f);
             game.Game.Frames(0.5f);
@@ -331,14 +335,16 @@ namespace Tests
             Assert.NotNull(SoundManager.PlaySound(SoundCategory.UI, "Star"));
             Assert.NotNull(SoundManager.WaitForSound(0.5f));
 
-            SoundManager.MainSoundSettings.MutedCategories[SoundCategory.Gameplay] = true;
-            SoundManager.SaveSoundSettings(SoundManager.MainSoundSettings);
+            var muted = new Dictionary<SoundCategory, bool>(SoundManager.MainSoundSettings.MutedCategories) { [SoundCategory.Gameplay] = true };
+            SoundManager.SaveSoundSettings(new SoundSettings(muted, SoundManager.MainSoundSettings.Language));
             Assert.True(SoundManager.PlaySound(SoundCategory.Gameplay, "Select").Source.mute);
             game.Run("key Escape", "click Yes");
             PlayerPrefs.Save();
             new TestGame(game.PrefsPath);
             Assert.True(SoundSystem.SoundControl.Settings.MutedCategories[SoundCategory.Gameplay]);
-            Assert.True(SoundManager.PlaySound(SoundCategory.Gameplay, "Select").Source.mute);
+            var afterRestart = SoundManager.PlaySound(SoundCategory.Gameplay, "Select");
+            Assert.True(afterRestart.Source.mute);
+            Assert.True(afterRestart.Source != null, "the new scene's SoundManager plays on its own sources");
         }
 
         [Fact]

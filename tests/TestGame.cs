@@ -19,10 +19,10 @@ namespace Tests
         public TestGame(string prefsPath = null)
         {
             PrefsPath = prefsPath ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
-            // The SoundManager keeps its sources in statics, as one per process; a new scene needs new ones.
+            // Each scene here registers new sound banks, where Unity keeps its resources for the
+            // process; the SoundManager's caches of them are dropped.
             var manager = typeof(SoundSystem.Internal.SoundManager);
-            foreach (var field in new[] { "soundBanks", "soundBank", "soundLib", "instance" }) manager.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            manager.GetField("soundSources", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Dictionary<int, SoundSystem.Internal.SoundSource[]>());
+            foreach (var field in new[] { "soundBanks", "soundBank", "soundLib" }) manager.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             PlayerPrefs.FilePath = PrefsPath;
             Game = new Game();
         }

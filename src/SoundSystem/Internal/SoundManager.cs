@@ -289,7 +289,7 @@ namespace SoundSystem.Internal {
                     sources[j] = new SoundSource( category );
                 }
 
-                soundSources.Add( i, sources );
+                soundSources[i] = sources;
             }
         }
 
@@ -349,7 +349,7 @@ namespace SoundSystem.Internal {
         private static IEnumerator PlayTrackedRoutine( SoundSource source, Action onStop, Action onDone ) {
             source.Source.volume = SoundIsDucked ? (source.BaseVolume * instance.DuckingVolume) : (source.BaseVolume);
             source.Play();
-            float clipLength = source.Source.clip.length;
+            float clipLength = source.Source.clip.length / source.Source.pitch;
             float timer = 0f;
 
             while (timer < clipLength) {
@@ -396,7 +396,7 @@ namespace SoundSystem.Internal {
 
         private static IEnumerator PlaySoundDuckingOthersRoutine( SoundSource source, Action onStop, Action onDone, bool skipUnduck = false ) {
             source.Play();
-            float clipLength = source.Source.clip.length;
+            float clipLength = source.Source.clip.length / source.Source.pitch;
             float timer = 0f;
 
             if (!SoundIsDucked) {
@@ -430,6 +430,9 @@ namespace SoundSystem.Internal {
 
         private static IEnumerator FadeOutLoopedRoutine( SoundSource source, float fadeTime, Action onStop, Action onDone ) {
             yield return instance.StartCoroutine( FadeOutRoutine( source, fadeTime, onStop ) );
+            if (source.Fade != FadeState.OUT) { // Stopped or given another fade: FadeOutRoutine has ended it.
+                yield break;
+            }
 
             source.Stop();
 
@@ -468,7 +471,7 @@ namespace SoundSystem.Internal {
                 yield return null;
             }
 
-            source.Source.volume = source.BaseVolume;
+            source.Source.volume = SoundIsDucked ? (source.BaseVolume * instance.DuckingVolume) : (source.BaseVolume);
             source.Fade = FadeState.NONE;
         }
 
@@ -512,6 +515,9 @@ namespace SoundSystem.Internal {
 
             for (int i = 0; i < sequence.sounds.Length; i++) {
                 source = LoadSound( sequence.sounds[i].Category, sequence.sounds[i].ID, isDuckingOthers: isDucking );
+                if (source == null) {
+                    yield break;
+                }
                 sequence.AssignSource( source );
 
                 if (isDucking) {
@@ -596,7 +602,7 @@ namespace SoundSystem.Internal {
 
 
         public static void SaveSoundSettings( SoundSettings settings, Action onDone = null ) {
-            PlayerPrefs.SetString( SOUND_SETTINGS_KEY, SoundSettings.ToSerializedString( MainSoundSettings ) );
+            PlayerPrefs.SetString( SOUND_SETTINGS_KEY, SoundSettings.ToSerializedString( settings ) );
             ApplySoundSettings( settings, onDone );
         }
 

@@ -19,7 +19,8 @@ public class DynamicDragThreshold : MonoBehaviour
     //===========
     private void Start()
     {
-        float dpi = Screen.dpi;
+        // An unknown density is reported as 0 and counts as BASE_DPI.
+        float dpi = Screen.dpi > 0f ? Screen.dpi : BASE_DPI;
         float scaleOffset = dpi / BASE_DPI;
         // For example, at 326 dpi the value is 6 × 3.26 = 19.56, which rounds up to 20 pixels.
         int threshold = Mathf.CeilToInt(BASE_THRESHOLD * scaleOffset);

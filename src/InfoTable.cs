@@ -88,12 +88,12 @@ namespace dratetia
             else
             {
                 // Converts measured text widths into canvas units by blending the width and height
-                // ratios as the scaler does. Example: reference 1920x1080 on a 960x540 screen
-                // gives 2 either way.
-                mCanvasScale = Mathf.Lerp(
-                        scaler.referenceResolution.x / Screen.width,
-                        scaler.referenceResolution.y / Screen.height,
-                        scaler.matchWidthOrHeight);
+                // ratios in log2 space as the scaler does. Example: reference 1920x1080 on a
+                // 960x540 screen gives 2 either way.
+                mCanvasScale = Mathf.Pow(2f, Mathf.Lerp(
+                        Mathf.Log(scaler.referenceResolution.x / Screen.width, 2f),
+                        Mathf.Log(scaler.referenceResolution.y / Screen.height, 2f),
+                        scaler.matchWidthOrHeight));
             }
 
             //Build columns

@@ -22,7 +22,7 @@ namespace dratetia
             }
             int scenarioCount = ScenarioManager.ScenarioCount;
             int elementsPerRow = mRowPrefab.Elements.Length;
-            int rowCount = 1 + (scenarioCount / elementsPerRow);
+            int rowCount = (scenarioCount + elementsPerRow - 1) / elementsPerRow;
             mRows = new LevelElementRow[rowCount];
             mLevelElements = new LevelElement[mRows.Length * elementsPerRow];
             Transform parent = mRowPrefab.transform.parent;

@@ -299,7 +299,7 @@ namespace dratetia
 
             // Choosing correct turns every alternative off. Through SetOn this also clears the
             // matching InputErrors entries.
-            if (mToggleCorrect.isOn)
+            if (mToggleCorrect.isOn && mAlternatives != null)
             {
                 for (int i = 0; i < mAlternatives.Length; i++)
                 {

@@ -173,13 +173,13 @@ namespace dratetia
         {
             // The enum's name is appended; for example "Chain" with ForwardSpring looks for a
             // prefab named "ChainForwardSpring".
-            string lashingPrefab = lashingData.ModelName + lashingData.LashingType;
+            string prefabName = lashingData.ModelName + lashingData.LashingType;
 
-            Lashing prefab = FindPrefabByName(mLashingPrefabs, lashingPrefab);
+            Lashing prefab = FindPrefabByName(mLashingPrefabs, prefabName);
 
             if (prefab == null)
             {
-                Debug.LogError("Could not find Lashing prefab with name: " + lashingPrefab);
+                Debug.LogError("Could not find Lashing prefab with name: " + prefabName);
                 return null;
             }
 
@@ -189,8 +189,8 @@ namespace dratetia
             // directly.
             for (int i = 0; i < lashingData.Errors.Length; i++)
             {
-                LashingErrorAlternative correctDataText = lashingData.Errors[i].CorrectAlternative as LashingErrorAlternative;
-                LashingImageType imageType = correctDataText.LashingType;
+                LashingErrorAlternative correctAlternative = lashingData.Errors[i].CorrectAlternative as LashingErrorAlternative;
+                LashingImageType imageType = correctAlternative.LashingType;
 
                 if (imageType != LashingImageType.None)
                 {
@@ -225,8 +225,8 @@ namespace dratetia
 
         private Lashing FindLashingPrefab(ScenarioLashing lashingData)
         {
-            string lashingPrefab = lashingData.ModelName + lashingData.LashingType;
-            Lashing prefab = FindPrefabByName(mLashingPrefabs, lashingPrefab);
+            string prefabName = lashingData.ModelName + lashingData.LashingType;
+            Lashing prefab = FindPrefabByName(mLashingPrefabs, prefabName);
 
             return prefab;
         }

@@ -95,8 +95,8 @@ namespace dratetia
         /// </summary>
         protected float CalculateLengthFromAngle(ScenarioCargo cargo, float angle)
         {
-            float hypothenus = cargo.Position.y + cargo.Size.y;
-            return hypothenus / Mathf.Sin(angle * Mathf.Deg2Rad);
+            float height = cargo.Position.y + cargo.Size.y;
+            return height / Mathf.Sin(angle * Mathf.Deg2Rad);
         }
     }
 }

@@ -21,9 +21,9 @@ namespace dratetia
 		public bool HasEdgeProtection { get; private set; }
 		
 		
-		private LashingImageType GetImageType(string lashingName)
+		private LashingImageType GetImageType(string dataTag)
 		{
-			switch(lashingName)
+			switch(dataTag)
 			{
 			case kStrapWorn: return LashingImageType.StrapWorn;
 			case kStrapCut: return LashingImageType.StrapCut;

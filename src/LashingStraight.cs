@@ -30,7 +30,7 @@ namespace dratetia
             // The sign of x picks the floor edge, inverted for cross lashings, and the sign of z
             // picks forward or back; Mathf.Sign returns 1 for 0.
             float Xmul = Mathf.Sign(LashingData.StraightPosition.x) * (mIsCross ? -1f : 1f);
-            float Ymul = Mathf.Sign(LashingData.StraightPosition.z);
+            float Zmul = Mathf.Sign(LashingData.StraightPosition.z);
 
             bool isCenter = Mathf.Approximately(LashingData.StraightPosition.x, 0f);
 
@@ -41,19 +41,19 @@ namespace dratetia
             }
 
             float height = cargo.Position.y + LashingData.StraightPosition.y;
-            float distY = CalculateZDistance(LashingData.Angle, height);
+            float distZ = CalculateZDistance(LashingData.Angle, height);
 
             Vector3 target = Vector3.zero;
 
             // Negative only when the ray misses the floor and returns -1; the reach then falls
             // back to the anchor height, scaled for cross lashings.
-            if (distY < 0f)
+            if (distZ < 0f)
             {
-                target.z = anchorPos.z + anchorPos.y * Ymul * (mIsCross ? mCrossZOffsetMultiplier : 1f);
+                target.z = anchorPos.z + anchorPos.y * Zmul * (mIsCross ? mCrossZOffsetMultiplier : 1f);
             }
             else
             {
-                target.z = anchorPos.z + distY * Ymul;
+                target.z = anchorPos.z + distZ * Zmul;
             }
 
             // Centred anchors aim at x = 0 and the others at the floor edge, ±1.45.

@@ -218,12 +218,12 @@ namespace dratetia
         //--------------
         // Inputs
         //--------------
-        private void BuildInputArea(ErrorAlternative[] errroAlternatives, ScenarioInspectable inspectable)
+        private void BuildInputArea(ErrorAlternative[] errorAlternatives, ScenarioInspectable inspectable)
         {
             // Row i is tied to InspectionData.InputErrors[i] by index. InputErrors must therefore
             // hold at least as many entries as there are alternatives, because each row reads its
             // own entry during Initialize.
-            mAlternatives = new UIErrorAlternative[errroAlternatives.Length];
+            mAlternatives = new UIErrorAlternative[errorAlternatives.Length];
             mToggleCorrect.isOn = inspectable.InputCorrect;
             mToggleError.isOn = inspectable.InputFaulty;
             
@@ -247,7 +247,7 @@ namespace dratetia
             for (int i = 0; i < mAlternatives.Length; i++)
             {
                 mAlternatives[i] = Instantiate(mErrorUIPrefab, parent);
-                mAlternatives[i].Initialize(errroAlternatives[i].Text, inspectable, i);
+                mAlternatives[i].Initialize(errorAlternatives[i].Text, inspectable, i);
             }
             mErrorUIPrefab.gameObject.SetActive(false);
         }

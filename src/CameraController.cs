@@ -156,7 +156,7 @@ namespace dratetia
 			}
 			else if (mPrevHasInput && hasInput)
 			{
-				var offset = (Vector3)(inputPosition - mPrevInputPosition);
+				var offset = inputPosition - mPrevInputPosition;
 				mPrevInputPosition = inputPosition;
 				
 				move.x = offset.x / Screen.width;

@@ -12,8 +12,7 @@ namespace dratetia
 		{
 			ErrorIndex = DataParser.Get<int>(data, kKeyError);
 			FindCorrectAlternative(isLashing ? scenario.LashingErrorAlternatives : scenario.CargoErrorAlternatives);
-			var severity = DataParser.Get<int>(data, kKeySeverity);
-			Severity = (ErrorSeverity)severity;
+			Severity = (ErrorSeverity)DataParser.Get<int>(data, kKeySeverity);
 		}
 		
 		public int ErrorIndex { get; private set; }

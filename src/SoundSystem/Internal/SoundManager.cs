@@ -608,8 +608,7 @@ namespace SoundSystem.Internal {
 
         public static SoundSettings LoadSoundSettings( Action onDone = null ) {
             if (PlayerPrefs.HasKey( SOUND_SETTINGS_KEY )) {
-                Dictionary<string, object> tempDictionary = new Dictionary<string, object>();
-                tempDictionary = Json.Deserialize( PlayerPrefs.GetString( SOUND_SETTINGS_KEY ) ) as Dictionary<string, object>;
+                Dictionary<string, object> tempDictionary = Json.Deserialize( PlayerPrefs.GetString( SOUND_SETTINGS_KEY ) ) as Dictionary<string, object>;
                 MainSoundSettings = SoundSettings.FromDictionary( tempDictionary );
                 ApplySoundSettings( MainSoundSettings, onDone );
             }
